@@ -278,7 +278,7 @@ namespace DortaZa
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void LockScreenOrientation(Activity act)
+        public static void LockScreenOrientation(this Activity act)
         {
             if (act.Resources.Configuration.Orientation == Android.Content.Res.Orientation.Portrait)
             {
@@ -336,7 +336,7 @@ namespace DortaZa
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void ReleaseScreenOrientationLock(Activity act)
+        public static void ReleaseScreenOrientationLock(this Activity act)
         {
             act.RequestedOrientation = ScreenOrientation.Unspecified;
         }

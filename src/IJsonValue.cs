@@ -1,0 +1,13 @@
+namespace DortaZa
+{
+    /// <summary>
+    /// What the JSON wrappers share.
+    /// </summary>
+    public interface IJsonValue
+    {
+        /// <summary>
+        /// Kind of the wrapped value.
+        /// </summary>
+        JsonValueType ValueType { get; }
+    }
+}
