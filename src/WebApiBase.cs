@@ -301,12 +301,13 @@ namespace DortaZa
                 if(se != null && se.ErrorCode == 10061) {
                     ResultCode = 10061;
                 } else if(!_isRetrying && errResp != null && (int)errResp.StatusCode == 401) {
-                    // When the subclass declines, ResultCode keeps its earlier value, since the
-                    // 401 is not written into it.
+                    // When the subclass declines, the caller sees the 401.
                     if(ShouldRetryOnAuthFailure()) {
                         _isRetrying = true;
                         Execute(wr, resetConnectionOnError, reqTimeoutInSec);
                         _isRetrying = false;
+                    } else {
+                        ResultCode = 401;
                     }
                 } else {
                     // Errors other than 404, 403 and 401, and failures with no response at all,
@@ -445,25 +446,25 @@ namespace DortaZa
                     }
                 }
             } catch(System.Net.WebException web) {
-                // The ".pending" file is not deleted here, so a partial temp file can remain after
-                // a network failure.
+                // A network failure leaves neither the file nor its ".pending" part behind.
                 System.IO.File.Delete(filePath);
+                System.IO.File.Delete(tmpPath);
                 // One retry at most: the recursive call passes resetConnectionOnError as false, so
                 // it cannot recurse again.
                 if(web.Response == null && resetConnectionOnError) {
-                    return DownloadFile(url, filePath, transferId, progressHandler, wr, false);
+                    return DownloadFile(url, filePath, transferId, progressHandler, wr, false, fileChksm);
                 } else {
                     var errResp = web.Response as HttpWebResponse;
                     if(errResp != null) {
                         // 404, 401, 500 and 403 are returned as they are; other HTTP errors get a
                         // single retry when resetting is allowed.
                         if(resetConnectionOnError && (int)errResp.StatusCode != 404 && (int)errResp.StatusCode != 401 && (int)errResp.StatusCode != 500 && (int)errResp.StatusCode != 403) {
-                            return DownloadFile(url, filePath, transferId, progressHandler, wr, false);
+                            return DownloadFile(url, filePath, transferId, progressHandler, wr, false, fileChksm);
                         } else {
                             return (int)errResp.StatusCode;
                         }
                     } else if(resetConnectionOnError) {
-                        return DownloadFile(url, filePath, transferId, progressHandler, wr, false);
+                        return DownloadFile(url, filePath, transferId, progressHandler, wr, false, fileChksm);
                     }
                 }
             } catch(Exception) {
