@@ -27,7 +27,7 @@ namespace DortaZa
         {
             try
             {
-                intent.PutExtra("appReceiveTimestamp", "" + new DateTime().Ticks);
+                intent.PutExtra("appReceiveTimestamp", "" + DateTime.Now.Ticks);
                 if ((null != activity) && (null != callback))
                 {
                     // The callback is posted to the UI thread, so it may touch views whichever
