@@ -66,6 +66,7 @@ namespace DortaZa.Tests
 
         public TestActivity()
         {
+            // The app runs before any of its activities, as on a device.
             var app = Device.App;
         }
 
