@@ -18,11 +18,6 @@ namespace DortaZa.Tests
             Device.App.Resources.Strings[102] = "Message from id";
         }
 
-        static PowerManager.WakeLock LastWakeLock(string tag)
-        {
-            return PowerManager.WakeLocks.Last(l => l.Tag == tag);
-        }
-
         [Fact]
         public void AlertShowsItsIdsAndReportsABackPressWithItsActionId()
         {
@@ -120,7 +115,7 @@ namespace DortaZa.Tests
                 indicator.Show("Working");
                 indicator.ResetMessage("Still working");
             });
-            var wakeLock = LastWakeLock("TeamsJobInProgressIndicator");
+            var wakeLock = Device.LastWakeLock("TeamsJobInProgressIndicator");
             Assert.Contains("[dialog] shown: progress, title=\"\", message=\"Working\"\n", screen);
             Assert.Contains("[dialog] message: Still working", screen);
             Assert.Equal(ScreenOrientation.Portrait, activity.RequestedOrientation);
@@ -147,7 +142,7 @@ namespace DortaZa.Tests
             Assert.Contains("not cancelable", screen);
             Assert.Contains("[dialog] closed", screen);
             Assert.Empty(canceled);
-            Assert.False(LastWakeLock("TeamsJobInProgressIndicator").IsHeld);
+            Assert.False(Device.LastWakeLock("TeamsJobInProgressIndicator").IsHeld);
             Assert.Equal(ScreenOrientation.Unspecified, activity.RequestedOrientation);
         }
 

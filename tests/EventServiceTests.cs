@@ -41,7 +41,7 @@ namespace DortaZa.Tests
         {
             lock (Log) Log.Add("start " + intent.GetStringExtra("n"));
             Thread.Sleep(30);
-            lock (Log) Log.Add("end " + intent.GetStringExtra("n") + (EventServiceTests.LastWakeLock("SQLite_Sequencial_Tasks").IsHeld ? " held" : ""));
+            lock (Log) Log.Add("end " + intent.GetStringExtra("n") + (Device.LastWakeLock("SQLite_Sequencial_Tasks").IsHeld ? " held" : ""));
             Done.Signal();
         }
     }
@@ -106,11 +106,6 @@ namespace DortaZa.Tests
     {
         readonly Application app = Device.App;
 
-        internal static PowerManager.WakeLock LastWakeLock(string tag)
-        {
-            return PowerManager.WakeLocks.Last(l => l.Tag == tag);
-        }
-
         [Theory]
         [InlineData(EventFlowStrategy.LocalOnly, false, true, false)]
         [InlineData(EventFlowStrategy.GlobalOnly, false, false, true)]
@@ -165,8 +160,8 @@ namespace DortaZa.Tests
             Assert.True(SeqTask.Done.Wait(5000));
             Assert.Equal(new[] { "start 1", "end 1 held", "start 2", "end 2 held", "start 3", "end 3 held" }, SeqTask.Log);
             Assert.Equal(locks + 1, PowerManager.WakeLocks.Count);
-            Assert.Equal(WakeLockFlags.Partial, LastWakeLock("SQLite_Sequencial_Tasks").Flags);
-            Assert.True(SpinWait.SpinUntil(() => !LastWakeLock("SQLite_Sequencial_Tasks").IsHeld, 5000));
+            Assert.Equal(WakeLockFlags.Partial, Device.LastWakeLock("SQLite_Sequencial_Tasks").Flags);
+            Assert.True(SpinWait.SpinUntil(() => !Device.LastWakeLock("SQLite_Sequencial_Tasks").IsHeld, 5000));
         }
 
         [Fact]
@@ -182,7 +177,7 @@ namespace DortaZa.Tests
             Assert.True(ConTask.Done.Wait(10000));
             Assert.Equal(2, ConTask.SideBySide);
             Assert.Equal(locks + 1, PowerManager.WakeLocks.Count);
-            Assert.True(SpinWait.SpinUntil(() => !LastWakeLock("SQLite_Concurrent_Tasks").IsHeld, 5000));
+            Assert.True(SpinWait.SpinUntil(() => !Device.LastWakeLock("SQLite_Concurrent_Tasks").IsHeld, 5000));
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Android.Content;
+using Android.OS;
 using Android.Support.V4.App;
 
 namespace DortaZa.Tests
@@ -21,6 +23,14 @@ namespace DortaZa.Tests
             package.VersionName = "2.1";
             package.VersionCode = 21;
             return app;
+        }
+
+        /// <summary>
+        /// The newest wake lock with the tag, from the device's power report.
+        /// </summary>
+        public static PowerManager.WakeLock LastWakeLock(string tag)
+        {
+            return PowerManager.WakeLocks.Last(l => l.Tag == tag);
         }
 
         /// <summary>
