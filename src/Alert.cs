@@ -68,8 +68,8 @@ namespace DortaZa
 
         public Alert(Context context, OnAlertDismissed dialogDismissedDel, int actionId) : base(context)
         {
-            // Outside-touch cancel is on by default, but IsCancelable starts false, so a caller
-            // must set it for back-press cancel to work.
+            // Outside-touch cancel is on by default, and as on Android it makes the dialog
+            // cancelable by back press too; IsCancelable alone gives back-press cancel only.
             CancelOnTouchOutside = true;
             _dismissedCallback = dialogDismissedDel;
             _id = actionId;
@@ -89,8 +89,9 @@ namespace DortaZa
             // These settings are applied to the built dialog, not the builder, so they take effect
             // only through Display.
             _dialog.SetOnCancelListener(this);
-            _dialog.SetCanceledOnTouchOutside(CancelOnTouchOutside);
+            // SetCancelable(false) would turn outside-touch cancel off again, so it goes first.
             _dialog.SetCancelable(IsCancelable);
+            _dialog.SetCanceledOnTouchOutside(CancelOnTouchOutside);
             // The callback runs after configuration and before Show, so it can still adjust the
             // dialog; actionId here is separate from the one stored for cancel.
             if (onPreparedCallback != null) onPreparedCallback(_dialog, actionId);

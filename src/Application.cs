@@ -98,6 +98,11 @@ namespace DortaZa
                         if (sequencesServiceState == null) sequencesServiceState = new SequencialServicesState();
 
                         SequencialServicesState s = sequencesServiceState as SequencialServicesState;
+                        // Started first, so a start that throws takes no lock and no count; the task
+                        // cannot complete before both, as completion waits for this lock.
+                        intent.SetClass(global::Android.App.Application.Context, classType);
+                        global::Android.App.Application.Context.StartService(intent);
+
                         // One partial wake lock per service kind, taken by the first queued task
                         // and kept while RefCount is above zero. Example: three queued tasks give
                         // RefCount 3, and the lock is released after the third completion.
@@ -108,18 +113,16 @@ namespace DortaZa
                             s.WakeLock.Acquire();
                         }
 
-                        // Counted before StartService; if StartService throws, the exception is
-                        // swallowed and the count stays raised.
                         s.RefCount++;
-
-                        intent.SetClass(global::Android.App.Application.Context, classType);
-                        global::Android.App.Application.Context.StartService(intent);
                     }
                     else if (classType.IsSubclassOf(typeof(ConcurrentService)))
                     {
                         if (concurrentServiceState == null) concurrentServiceState = new ConcurrentServicesState();
 
                         ConcurrentServicesState s = concurrentServiceState as ConcurrentServicesState;
+                        intent.SetClass(global::Android.App.Application.Context, classType);
+                        global::Android.App.Application.Context.StartService(intent);
+
                         if (s.WakeLock == null)
                         {
                             PowerManager powerMan = PowerManager.FromContext(global::Android.App.Application.Context);
@@ -128,9 +131,6 @@ namespace DortaZa
                         }
 
                         s.RefCount++;
-
-                        intent.SetClass(global::Android.App.Application.Context, classType);
-                        global::Android.App.Application.Context.StartService(intent);
                     }
                 }
                 catch (System.Exception) { }

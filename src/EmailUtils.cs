@@ -29,8 +29,9 @@ namespace DortaZa
 
             if (attachmentFilPaths != null && attachmentFilPaths.Length > 0)
             {
-                // Attachments go in as a parcelable list under ExtraStream; empty or null paths
-                // are skipped.
+                // Attachments go in as a parcelable list under ExtraStream, which a multiple send
+                // carries; empty or null paths are skipped.
+                email.SetAction(Intent.ActionSendMultiple);
                 var uris = new Android.Runtime.JavaList<IParcelable>();
                 for (int i = 0; i < attachmentFilPaths.Length; ++i)
                 {

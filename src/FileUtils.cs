@@ -89,8 +89,8 @@ namespace DortaZa
 
         /// <summary>
         /// Adds "_1", "_2", ... before the extension until the path is free; for example "a.txt"
-        /// becomes "a_1.txt". Returns false after 49 tries, and filePath then keeps its last tried
-        /// value.
+        /// becomes "a_1.txt". Returns false when "_49" is taken too, and filePath then keeps that
+        /// last tried value.
         /// </summary>
         public static bool GetUniqueFilePath(ref string filePath)
         {
@@ -105,7 +105,7 @@ namespace DortaZa
                 filePath = Path.Combine(dstDirPath, dstFilePathNoEx + "_" + uniqueCount + dstFilePathExt);
                 uniqueCount++;
             }
-            return uniqueCount != 50;
+            return !File.Exists(filePath);
         }
 
         public static string GetAbsoluteFilePathFromUri(Android.Net.Uri uri, Activity activity)
@@ -127,8 +127,10 @@ namespace DortaZa
                 else if (IsDownloadsDocument(uri))
                 {
                     var id = DocumentsContract.GetDocumentId(uri);
-                    // Download document ids are parsed as numeric row ids.
-                    var contentUri = ContentUris.WithAppendedId(Android.Net.Uri.Parse("content://downloads/public_downloads"), long.Parse(id));
+                    // Only a numeric id is a row id; any other id maps to no path.
+                    long rowId;
+                    if (!long.TryParse(id, out rowId)) return string.Empty;
+                    var contentUri = ContentUris.WithAppendedId(Android.Net.Uri.Parse("content://downloads/public_downloads"), rowId);
 
                     return GetDataColumn(activity, contentUri, null, null);
                 }
@@ -137,7 +139,8 @@ namespace DortaZa
                     var split = DocumentsContract.GetDocumentId(uri).Split(':');
                     var type = split[0];
 
-                    // Stays null when the type is not image, video or audio.
+                    // Stays null when the type is not image, video or audio, and such a document maps
+                    // to no path.
                     Android.Net.Uri contentUri = null;
                     if ("image".Equals(type, StringComparison.OrdinalIgnoreCase))
                     {
@@ -152,6 +155,7 @@ namespace DortaZa
                         contentUri = Android.Provider.MediaStore.Audio.Media.ExternalContentUri;
                     }
 
+                    if (contentUri == null) return string.Empty;
                     var selectionArgs = new string[] { split[1] };
                     return GetDataColumn(activity, contentUri, "_id=?", selectionArgs);
                 }
@@ -173,7 +177,7 @@ namespace DortaZa
 
         /// <summary>
         /// Reads the _data column of the first row; returns an empty string when the query returns
-        /// no cursor.
+        /// no cursor or no row.
         /// </summary>
         public static string GetDataColumn(Activity activity, Android.Net.Uri uri, string selection, string[] selectionArgs)
         {
@@ -185,8 +189,7 @@ namespace DortaZa
                 if (c != null)
                 {
                     int columnIndex = c.GetColumnIndexOrThrow(Android.Provider.MediaStore.MediaColumns.Data);
-                    c.MoveToFirst();
-                    result = c.GetString(columnIndex);
+                    if (c.MoveToFirst()) result = c.GetString(columnIndex);
                 }
             }
             return result;
@@ -234,7 +237,7 @@ namespace DortaZa
             FileStream fs = null;
             try
             {
-                fs = new FileStream(filePath, FileMode.Open);
+                fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 fs.Position = 0;
                 var sha256 = SHA256.Create();
 

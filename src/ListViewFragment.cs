@@ -35,16 +35,23 @@ namespace DortaZa
                             this.Activity.RunOnUiThread(
                                 () =>
                                     {
-                                        lvAdapter.GetProperty("Data").SetValue(adapter, newData);
-                                        lvAdapter.GetMethod("Refresh").Invoke(adapter, null);
+                                        // This runs later on the UI thread, outside the try above.
+                                        try
+                                        {
+                                            lvAdapter.GetProperty("Data").SetValue(adapter, newData);
+                                            lvAdapter.GetMethod("Refresh").Invoke(adapter, null);
 
-                                        fragment.OnListViewRefreshed();
+                                            fragment.OnListViewRefreshed();
 
-                                        Task.Run(() =>
-                                                     {
-                                                         GC.Collect();
-                                                         GC.Collect();
-                                                     });
+                                            Task.Run(() =>
+                                                         {
+                                                             GC.Collect();
+                                                             GC.Collect();
+                                                         });
+                                        }
+                                        catch (Exception)
+                                        {
+                                        }
                                     });
                         }
                         catch (Exception)

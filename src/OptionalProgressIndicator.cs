@@ -70,6 +70,8 @@ namespace DortaZa
 			// Cancel sets the flag before dismissing, so this branch runs only when the dialog
 			// closes some other way, such as the back button.
 			if (!m_progressKilledExceptionally) {
+				if (m_lockScreenOrientation)
+					PlatformUtils.ReleaseScreenOrientationLock (m_activity);
 				m_onProgressKilled?.Invoke ();
 				Toast.MakeText (m_activity, "Your request is taking unusually long time. You can wait or try again.", ToastLength.Short).Show ();
 			}

@@ -72,8 +72,8 @@ namespace DortaZa
 
             this.dialog.SetCanceledOnTouchOutside(this.CancelOnTouchOutside);
 
-            // A cancel raises both events, so both handlers run. DoCancelProgressDialog nulls the
-            // wake lock and dialog, so a repeated call skips them.
+            // A cancel raises both events; the first handler to run closes the dialog through
+            // DoCancelProgressDialog, which unhooks both, so the other does not run.
             this.dialog.DismissEvent += OnDialogDimissed;
             this.dialog.CancelEvent += OnDialogCanceled;
         }
@@ -88,8 +88,8 @@ namespace DortaZa
 
         public void Cancel()
         {
-            // The dialog's events arrive after this returns, when IsShown is already false, so a
-            // cancel made here does not invoke cancelCallback.
+            // DoCancelProgressDialog unhooks the dialog's events before closing it, so a cancel made
+            // here does not invoke cancelCallback, nor close a dialog that a later Show opens.
             this.DoCancelProgressDialog();
             this.IsShown = false;
         }
@@ -112,6 +112,8 @@ namespace DortaZa
 
             if (this.dialog != null)
             {
+                this.dialog.DismissEvent -= OnDialogDimissed;
+                this.dialog.CancelEvent -= OnDialogCanceled;
                 this.dialog.Cancel();
                 this.dialog.Dispose();
                 this.dialog = null;

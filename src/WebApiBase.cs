@@ -319,11 +319,14 @@ namespace DortaZa
                                 sp.CloseConnectionGroup(servicePointKey);
                         } catch(Exception) {
                         }
+                        // The flag is restored, not cleared, so inside an auth retry the outer call
+                        // alone runs OnCallCompleted.
+                        var wasRetrying = _isRetrying;
                         _isRetrying = true;
                         // Passing false for resetConnectionOnError keeps the retry from resetting
                         // and recursing again.
                         Execute(wr, false, 15);
-                        _isRetrying = false;
+                        _isRetrying = wasRetrying;
                     } else {
                         // 10003 marks a cancelled request, 10002 a failure with no HTTP response,
                         // and otherwise the HTTP status is used.
@@ -446,8 +449,8 @@ namespace DortaZa
                     }
                 }
             } catch(System.Net.WebException web) {
-                // A network failure leaves neither the file nor its ".pending" part behind.
-                System.IO.File.Delete(filePath);
+                // A network failure leaves no ".pending" part behind, and an earlier copy at
+                // filePath stays.
                 System.IO.File.Delete(tmpPath);
                 // One retry at most: the recursive call passes resetConnectionOnError as false, so
                 // it cannot recurse again.
@@ -468,7 +471,7 @@ namespace DortaZa
                     }
                 }
             } catch(Exception) {
-                System.IO.File.Delete(filePath);
+                System.IO.File.Delete(tmpPath);
             }
             return 10001;
         }

@@ -147,6 +147,7 @@ namespace Android.Content
     {
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ActionSend = "android.intent.action.SEND";
+        public const string ActionSendMultiple = "android.intent.action.SEND_MULTIPLE";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraIntent = "android.intent.extra.INTENT";
@@ -212,6 +213,12 @@ namespace Android.Content
         public Intent AddFlags(ActivityFlags flags)
         {
             Flags |= flags;
+            return this;
+        }
+
+        public Intent SetAction(string action)
+        {
+            Action = action;
             return this;
         }
 

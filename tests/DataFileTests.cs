@@ -176,6 +176,9 @@ namespace DortaZa.Tests
             Assert.Equal("/sdcard/DCIM/i.jpg", pathOf("content://com.android.providers.media.documents/document/image%3A" + image));
             Assert.Equal("/sdcard/Movies/v.mp4", pathOf("content://com.android.providers.media.documents/document/video%3A" + video));
             Assert.Equal("/sdcard/Music/a.mp3", pathOf("content://com.android.providers.media.documents/document/audio%3A" + audio));
+            Assert.Equal("", pathOf("content://com.android.providers.media.documents/document/document%3A" + image));
+            Assert.Equal("", pathOf("content://com.android.providers.media.documents/document/image%3A999"));
+            Assert.Equal("", pathOf("content://com.android.providers.downloads.documents/document/raw%3A%2Fsdcard%2Fd.pdf"));
 
             var item = Row(AndroidUri.Parse("content://com.example.files/items"), "/data/item.txt");
             Assert.Equal("/data/item.txt", pathOf("content://com.example.files/items/" + item));

@@ -40,10 +40,15 @@ namespace DortaZa.Tests
         }
 
         [Fact]
-        public void AlertIsNotCancelableUnlessAskedAndDismissesTwiceSafely()
+        public void AlertCancelsOnTouchOutsideByDefaultAndDismissesTwiceSafely()
         {
             var dismissed = new List<int>();
-            var alert = new Alert(activity, 0, dismissed.Add, 3) { Title = "T", Message = "M", IconResource = -1 };
+            Assert.Contains("[dialog] closed", Device.Screen(() =>
+            {
+                new Alert(activity, dismissed.Add, 2).Display();
+                activity.OnBackPressed();
+            }));
+            var alert = new Alert(activity, 0, dismissed.Add, 3) { Title = "T", Message = "M", IconResource = -1, CancelOnTouchOutside = false };
 
             var screen = Device.Screen(() =>
             {
@@ -59,7 +64,7 @@ namespace DortaZa.Tests
                 alert.Dismiss();
             });
             Assert.Equal(1, screen.Split('\n').Count(l => l.StartsWith("[dialog] closed")));
-            Assert.Empty(dismissed);
+            Assert.Equal(new[] { 2 }, dismissed);
         }
 
         [Fact]
@@ -138,9 +143,13 @@ namespace DortaZa.Tests
                 indicator.Show("Working");
                 activity.OnBackPressed();
                 indicator.Cancel();
+                indicator.Show("Again");
             });
             Assert.Contains("not cancelable", screen);
             Assert.Contains("[dialog] closed", screen);
+            Assert.True(Device.LastWakeLock("TeamsJobInProgressIndicator").IsHeld);
+            Assert.Equal(ScreenOrientation.Portrait, activity.RequestedOrientation);
+            Device.Screen(indicator.Cancel);
             Assert.Empty(canceled);
             Assert.False(Device.LastWakeLock("TeamsJobInProgressIndicator").IsHeld);
             Assert.Equal(ScreenOrientation.Unspecified, activity.RequestedOrientation);
@@ -157,7 +166,7 @@ namespace DortaZa.Tests
                 indicator.SetMessage("Loading more");
                 activity.OnBackPressed();
             });
-            Assert.Equal(ScreenOrientation.Portrait, activity.RequestedOrientation);
+            Assert.Equal(ScreenOrientation.Unspecified, activity.RequestedOrientation);
             Assert.Contains("[dialog] message: Loading more", screen);
             Assert.Contains("[toast] Your request is taking unusually long time.", screen);
             Assert.Equal(1, killed);

@@ -45,6 +45,14 @@ namespace DortaZa.Tests
         }
     }
 
+    /// <summary>
+    /// A task whose service cannot be made: it has no parameterless constructor.
+    /// </summary>
+    public class UnstartableTask : SequencialService
+    {
+        public UnstartableTask(string identifier) : base(identifier) { }
+    }
+
     public class ConTask : ConcurrentService
     {
         public static readonly Barrier Both = new Barrier(2);
@@ -151,6 +159,8 @@ namespace DortaZa.Tests
         public void SequencialTasksRunOneAfterAnotherUnderOneWakeLock()
         {
             var locks = PowerManager.WakeLocks.Count;
+            app.QueueServiceTask(new Intent(), typeof(UnstartableTask));
+            Assert.Equal(locks, PowerManager.WakeLocks.Count);
             for (var i = 1; i <= 3; i++)
             {
                 app.QueueServiceTask(new Intent().PutExtra("n", "" + i), typeof(SeqTask));

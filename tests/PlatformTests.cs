@@ -26,6 +26,13 @@ namespace DortaZa.Tests
     {
     }
 
+    class DataOnlyAdapter : IListAdapter
+    {
+        public string[] Data { get; set; }
+
+        public string[] Init() { return new[] { "a" }; }
+    }
+
     class ItemsFragment : ListViewFragment
     {
         public readonly ManualResetEventSlim Refreshed = new ManualResetEventSlim();
@@ -193,7 +200,7 @@ namespace DortaZa.Tests
             EmailUtils.InitiateEmailSend(activity, "", null, null);
 
             var full = (Intent)activity.Started[0].GetParcelableExtra(Intent.ExtraIntent);
-            Assert.Equal(Intent.ActionSend, full.Action);
+            Assert.Equal(Intent.ActionSendMultiple, full.Action);
             Assert.Equal("Subject", full.GetStringExtra(Intent.ExtraSubject));
             Assert.Equal("Body", full.GetStringExtra(Intent.ExtraText));
             Assert.Equal(new[] { "to@example.com" }, full.GetStringArrayExtra(Intent.ExtraEmail));
@@ -221,6 +228,25 @@ namespace DortaZa.Tests
             plain.InitializeListView(new ListView(activity), new PlainAdapter());
             activity.SupportFragmentManager.BeginTransaction().Add(1, plain).Commit();
             Assert.False(plain.Refreshed.Wait(500));
+
+            // An adapter without Refresh is skipped on the main thread too, with no crash there.
+            var errors = new StringWriter();
+            var console = Console.Error;
+            Console.SetError(errors);
+            try
+            {
+                var dataOnly = new DataOnlyAdapter();
+                var noRefresh = new ItemsFragment();
+                noRefresh.InitializeListView(new ListView(activity), dataOnly);
+                activity.SupportFragmentManager.BeginTransaction().Add(1, noRefresh).Commit();
+                Assert.True(SpinWait.SpinUntil(() => dataOnly.Data != null, 5000));
+                Device.WaitForUi();
+            }
+            finally
+            {
+                Console.SetError(console);
+            }
+            Assert.DoesNotContain("[main]", errors.ToString());
         }
     }
 }

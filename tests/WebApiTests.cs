@@ -233,7 +233,7 @@ namespace DortaZa.Tests
         }
 
         [Fact]
-        public void DownloadFileLeavesNoFileAfterANetworkFailure()
+        public void DownloadFileLeavesNoPartialFileAndKeepsAnEarlierCopyAfterANetworkFailure()
         {
             var path = NewPath();
             // The server stalls mid-body until the download's 20 second read timeout has passed.
@@ -248,7 +248,9 @@ namespace DortaZa.Tests
                 Assert.NotEqual(200, new Api<Fields>(server.Url).DownloadFile(server.Url, path));
             }
             Assert.False(File.Exists(path) || File.Exists(path + ".pending"));
+            File.WriteAllText(path, "earlier");
             Assert.Equal(10001, new Api<Fields>("").DownloadFile("http://127.0.0.1:" + Server.FreePort() + "/", path, resetConnectionOnError: true));
+            Assert.Equal("earlier", File.ReadAllText(path));
         }
 
         [Fact]

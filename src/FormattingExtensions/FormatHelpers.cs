@@ -8,7 +8,7 @@ namespace FormattingExtensions
     {
         public static string ToStringSafe(object v)
         {
-            return v.ToString();
+            return v == null ? string.Empty : v.ToString();
         }
 
         /// <summary>
