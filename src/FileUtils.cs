@@ -111,7 +111,7 @@ namespace DortaZa
         public static string GetAbsoluteFilePathFromUri(Android.Net.Uri uri, Activity activity)
         {
             // Document URIs need API 19 or above; other URIs are handled by their scheme.
-            if ((int)Build.VERSION.SdkInt >= 19 && DocumentsContract.IsDocumentUri(activity, uri))
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat && DocumentsContract.IsDocumentUri(activity, uri))
             {
                 if (IsExternalStorageDocument(uri))
                 {

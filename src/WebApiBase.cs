@@ -289,7 +289,7 @@ namespace DortaZa
                     } catch(Exception) {
                         // 10004 means the HTTP call succeeded but filling Output failed; the
                         // status code read just before it is overwritten.
-                        ResultCode = 10004;
+                        ResultCode = (int)WebApiErrors.WEBAPI_ERROR_PROCESS_RESPONSE;
                     }
                 }
             } catch(System.Net.WebException web) {
@@ -299,7 +299,7 @@ namespace DortaZa
                 var se = (web.InnerException != null && web.InnerException is System.Net.Sockets.SocketException) ? web.InnerException as System.Net.Sockets.SocketException : null;
                 // 10061 comes from the socket error and is reported directly, with no retry.
                 if(se != null && se.ErrorCode == 10061) {
-                    ResultCode = 10061;
+                    ResultCode = (int)WebApiErrors.WEBAPI_SERVER_NOT_FOUND;
                 } else if(!_isRetrying && errResp != null && (int)errResp.StatusCode == 401) {
                     // When the subclass declines, the caller sees the 401.
                     if(ShouldRetryOnAuthFailure()) {
@@ -332,18 +332,18 @@ namespace DortaZa
                         // and otherwise the HTTP status is used.
                         if(web.Response != null) {
                             if(web.Status == WebExceptionStatus.RequestCanceled) {
-                                ResultCode = 10003;
+                                ResultCode = (int)WebApiErrors.WEBAPI_ERROR_REQUEST_CANCELED;
                             } else {
-                                ResultCode = errResp != null ? (int)errResp.StatusCode : 10002;
+                                ResultCode = errResp != null ? (int)errResp.StatusCode : (int)WebApiErrors.WEBAPI_ERROR_WEBEXCEPTION;
                             }
                         } else {
-                            ResultCode = 10002;
+                            ResultCode = (int)WebApiErrors.WEBAPI_ERROR_WEBEXCEPTION;
                         }
                     }
                 }
             } catch(Exception) {
                 // 10001 covers every non-network failure, including a bad URL from GetApiUrl.
-                ResultCode = 10001;
+                ResultCode = (int)WebApiErrors.WEBAPI_ERROR_UNKNOWN;
             }
             // OnCallCompleted runs once per outer call; nested retries have _isRetrying set and
             // skip it.
@@ -423,14 +423,14 @@ namespace DortaZa
                                     // with ContentLength -1 any byte count is accepted.
                                     if(contentLength > 0 && totalRead != contentLength) {
                                         System.IO.File.Delete(tmpPath);
-                                        return 10002;
+                                        return (int)WebApiErrors.WEBAPI_ERROR_WEBEXCEPTION;
                                     }
                                 }
                                 // An empty fileChksm skips the checksum test; a mismatch deletes
                                 // the temp file and returns 10005.
                                 if(!string.IsNullOrEmpty(fileChksm) && FileUtils.GetFileChecksum(tmpPath) != fileChksm) {
                                     System.IO.File.Delete(tmpPath);
-                                    return 10005;
+                                    return (int)WebApiErrors.WEBAPI_ERROR_RESPONSE_DATA_CORRUPTED;
                                 }
                                 // File.Move fails if the target exists, so an older copy is
                                 // removed first.
@@ -473,7 +473,7 @@ namespace DortaZa
             } catch(Exception) {
                 System.IO.File.Delete(tmpPath);
             }
-            return 10001;
+            return (int)WebApiErrors.WEBAPI_ERROR_UNKNOWN;
         }
 
         /// <summary>
@@ -528,7 +528,7 @@ namespace DortaZa
                 }
             } catch(Exception) {
             }
-            return 10001;
+            return (int)WebApiErrors.WEBAPI_ERROR_UNKNOWN;
         }
     }
 }
