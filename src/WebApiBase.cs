@@ -123,17 +123,17 @@ namespace DortaZa
                 jo.Add("input", JsonValue.CreateStringValue("empty"));
                 return;
             }
-            var useProp = Input.GetType().GetProperties();
-            if(useProp == null || useProp.Length == 0) {
+            var properties = Input.GetType().GetProperties();
+            if(properties == null || properties.Length == 0) {
                 jo.Add("input", JsonValue.CreateStringValue("empty"));
                 return;
             }
-            foreach(var prop in useProp) {
-                if(prop.PropertyType == typeof(Int32) || prop.PropertyType == typeof(int)) {
+            foreach(var prop in properties) {
+                if(prop.PropertyType == typeof(int)) {
                     jo.Add(prop.Name.ToLower(), JsonValue.CreateNumberValue((Int32)prop.GetValue(Input)));
                 } else if(prop.PropertyType == typeof(String)) {
                     jo.Add(prop.Name.ToLower(), JsonValue.CreateStringValue((String)prop.GetValue(Input)));
-                } else if(prop.PropertyType == typeof(Boolean) || prop.PropertyType == typeof(bool)) {
+                } else if(prop.PropertyType == typeof(bool)) {
                     jo.Add(prop.Name.ToLower(), JsonValue.CreateBooleanValue((Boolean)prop.GetValue(Input)));
                 } else if(prop.PropertyType == typeof(float)) {
                     jo.Add(prop.Name.ToLower(), JsonValue.CreateNumberValue((float)prop.GetValue(Input)));
@@ -153,35 +153,33 @@ namespace DortaZa
         private void MapResultToOutput()
         {
             if(Output != null && Result != null) {
-                var useProp = Output.GetType().GetProperties();
-                if(useProp != null && useProp.Length != 0) {
-                    foreach(var prop in useProp) {
-                        if(prop.PropertyType == typeof(Int32) || prop.PropertyType == typeof(int)) {
+                var properties = Output.GetType().GetProperties();
+                if(properties != null && properties.Length != 0) {
+                    foreach(var prop in properties) {
+                        if(prop.PropertyType == typeof(int)) {
                             var ival = JsonExtensions.AsInteger(JsonExtensions.Get(Result, prop.Name.ToLower()));
                             if(ival.HasValue)
                                 prop.SetValue(Output, (Int32)ival.Value);
                         } else if(prop.PropertyType == typeof(String)) {
                             prop.SetValue(Output, JsonExtensions.AsString(JsonExtensions.Get(Result, prop.Name.ToLower())));
-                        } else if(prop.PropertyType == typeof(Boolean) || prop.PropertyType == typeof(bool)) {
-                            var ival = JsonExtensions.AsBool(JsonExtensions.Get(Result, prop.Name.ToLower()));
-                            if(ival.HasValue)
-                                prop.SetValue(Output, (Boolean)ival.Value);
+                        } else if(prop.PropertyType == typeof(bool)) {
+                            var bval = JsonExtensions.AsBool(JsonExtensions.Get(Result, prop.Name.ToLower()));
+                            if(bval.HasValue)
+                                prop.SetValue(Output, bval.Value);
                         } else if(prop.PropertyType == typeof(float)) {
-                            var ival = JsonExtensions.AsNumber(JsonExtensions.Get(Result, prop.Name.ToLower()));
+                            var dval = JsonExtensions.AsNumber(JsonExtensions.Get(Result, prop.Name.ToLower()));
                             // JSON numbers come back as double and are narrowed here; long
                             // conversion drops any fraction, so 7.9 becomes 7.
-                            float? fval = ival.HasValue ? (float)ival.Value : new float?();
-                            if(fval.HasValue)
-                                prop.SetValue(Output, (float)fval.Value);
+                            if(dval.HasValue)
+                                prop.SetValue(Output, (float)dval.Value);
                         } else if(prop.PropertyType == typeof(double)) {
-                            var ival = JsonExtensions.AsNumber(JsonExtensions.Get(Result, prop.Name.ToLower()));
-                            if(ival.HasValue)
-                                prop.SetValue(Output, (double)ival.Value);
+                            var dval = JsonExtensions.AsNumber(JsonExtensions.Get(Result, prop.Name.ToLower()));
+                            if(dval.HasValue)
+                                prop.SetValue(Output, dval.Value);
                         } else if(prop.PropertyType == typeof(long)) {
-                            var ival = JsonExtensions.AsNumber(JsonExtensions.Get(Result, prop.Name.ToLower()));
-                            long? lval = ival.HasValue ? (long)ival.Value : new long?();
-                            if(lval.HasValue)
-                                prop.SetValue(Output, (long)lval.Value);
+                            var dval = JsonExtensions.AsNumber(JsonExtensions.Get(Result, prop.Name.ToLower()));
+                            if(dval.HasValue)
+                                prop.SetValue(Output, (long)dval.Value);
                         }
                     }
                 }
@@ -283,7 +281,7 @@ namespace DortaZa
                     }
                     // A body that is empty or the literal "true" becomes an empty object, so the
                     // mapping finds no keys and leaves Output unchanged.
-                    Result = (((s.ToLower() == "true" || string.IsNullOrEmpty(s)) ? JsonValue.Parse("{}") : JsonValue.Parse(s)));
+                    Result = (s.ToLower() == "true" || string.IsNullOrEmpty(s)) ? JsonValue.Parse("{}") : JsonValue.Parse(s);
                     try {
                         MapResultToOutput();
                     } catch(Exception) {
@@ -293,10 +291,8 @@ namespace DortaZa
                     }
                 }
             } catch(System.Net.WebException web) {
-                HttpWebResponse errResp = null;
-                if(web.Response != null)
-                    errResp = web.Response as HttpWebResponse;
-                var se = (web.InnerException != null && web.InnerException is System.Net.Sockets.SocketException) ? web.InnerException as System.Net.Sockets.SocketException : null;
+                var errResp = web.Response as HttpWebResponse;
+                var se = web.InnerException as System.Net.Sockets.SocketException;
                 // 10061 comes from the socket error and is reported directly, with no retry.
                 if(se != null && se.ErrorCode == 10061) {
                     ResultCode = (int)WebApiErrors.WEBAPI_SERVER_NOT_FOUND;
@@ -354,8 +350,7 @@ namespace DortaZa
 
         public async Task<int> DownloadFileAsync(string url, string filePath, string transferId = "", FileTransferProgressIndicator progressHandler = null, HttpWebRequest wr = null)
         {
-            var result = await Task.Run(() => DownloadFile(url, filePath, transferId, progressHandler, wr));
-            return result;
+            return await Task.Run(() => DownloadFile(url, filePath, transferId, progressHandler, wr));
         }
 
         public int DownloadFile(string url, string filePath, string transferId = "", FileTransferProgressIndicator progressHandler = null, HttpWebRequest wr = null, bool resetConnectionOnError = false, string fileChksm = "")
