@@ -253,8 +253,7 @@ namespace DortaZa
             lock (runningContext)
             {
                 // Only the first column of the first result row is returned.
-                T t = _database.ExecuteScalar<T>(sQuery, args);
-                return t;
+                return _database.ExecuteScalar<T>(sQuery, args);
             }
         }
     }

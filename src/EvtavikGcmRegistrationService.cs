@@ -25,18 +25,18 @@ namespace DortaZa {
 
                 // The first ID is the sender the token is requested for; the second names the
                 // topic the token is subscribed to.
-                string sender_id_1 = app_state.GcmId1;
-                string sender_id_2 = app_state.GcmId2;
+                string sender_id = app_state.GcmId1;
+                string topic_id = app_state.GcmId2;
 
                 //Make sure all the parameters are in place
-                if (string.IsNullOrEmpty (sender_id_1) || string.IsNullOrEmpty (sender_id_2))
+                if (string.IsNullOrEmpty (sender_id) || string.IsNullOrEmpty (topic_id))
                 {
                     // Both IDs are required, because the topic name is built from the second one.
                     return;
                 }
 
                 InstanceID instance_id = InstanceID.GetInstance (Android.App.Application.Context);
-                string token = instance_id.GetToken (sender_id_1, Android.Gms.Gcm.GoogleCloudMessaging.InstanceIdScopeGcm);
+                string token = instance_id.GetToken (sender_id, Android.Gms.Gcm.GoogleCloudMessaging.InstanceIdScopeGcm);
 
                 //Check if we need to update the token
                 if (PlatformUtils.GetStringPreference(app_state.PNGeneral, app_state.PKGcmToken, "") != token)
@@ -45,7 +45,7 @@ namespace DortaZa {
                     GcmPubSub pubSub = GcmPubSub.GetInstance (this);
                     // The subscription is made before the token is stored, so if subscribing
                     // throws, the stored token still differs and the next run subscribes again.
-                    pubSub.Subscribe (token, "/topics/" + sender_id_2, null);
+                    pubSub.Subscribe (token, "/topics/" + topic_id, null);
                     PlatformUtils.SetStringPreference(app_state.PNGeneral, app_state.PKGcmToken, token);
 
                     //Save the new token to the server

@@ -17,7 +17,6 @@ namespace DortaZa
         {
             base.OnResume();
 
-            var fragment = this;
             // Init runs on a worker thread, while Data and Refresh are applied on the UI thread.
             // The adapter is reached by reflection and must expose a parameterless Init, a
             // settable Data and a parameterless Refresh, or the reload is silently skipped.
@@ -28,9 +27,9 @@ namespace DortaZa
                         {
                             var adapter = this.ListViewControl.Adapter;
 
-                            var lvAdapter = adapter.GetType();
+                            var adapterType = adapter.GetType();
 
-                            var newData = lvAdapter.GetMethod("Init").Invoke(adapter, null);
+                            var newData = adapterType.GetMethod("Init").Invoke(adapter, null);
 
                             this.Activity.RunOnUiThread(
                                 () =>
@@ -38,10 +37,10 @@ namespace DortaZa
                                         // This runs later on the UI thread, outside the try above.
                                         try
                                         {
-                                            lvAdapter.GetProperty("Data").SetValue(adapter, newData);
-                                            lvAdapter.GetMethod("Refresh").Invoke(adapter, null);
+                                            adapterType.GetProperty("Data").SetValue(adapter, newData);
+                                            adapterType.GetMethod("Refresh").Invoke(adapter, null);
 
-                                            fragment.OnListViewRefreshed();
+                                            this.OnListViewRefreshed();
 
                                             Task.Run(() =>
                                                          {

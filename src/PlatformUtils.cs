@@ -247,15 +247,13 @@ namespace DortaZa
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static String GetExternalStorageDirectoryPath()
         {
-            var path = Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
-            return path;
+            return Android.OS.Environment.ExternalStorageDirectory.AbsolutePath;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static String GetDownloadDirectoryPath()
         {
-            var path = Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
-            return path;
+            return Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

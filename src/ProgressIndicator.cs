@@ -74,7 +74,7 @@ namespace DortaZa
 
             // A cancel raises both events; the first handler to run closes the dialog through
             // DoCancelProgressDialog, which unhooks both, so the other does not run.
-            this.dialog.DismissEvent += OnDialogDimissed;
+            this.dialog.DismissEvent += OnDialogDismissed;
             this.dialog.CancelEvent += OnDialogCanceled;
         }
 
@@ -112,7 +112,7 @@ namespace DortaZa
 
             if (this.dialog != null)
             {
-                this.dialog.DismissEvent -= OnDialogDimissed;
+                this.dialog.DismissEvent -= OnDialogDismissed;
                 this.dialog.CancelEvent -= OnDialogCanceled;
                 this.dialog.Cancel();
                 this.dialog.Dispose();
@@ -122,7 +122,7 @@ namespace DortaZa
             this.activity.ReleaseScreenOrientationLock();
         }
 
-        private void OnDialogDimissed(object sender, EventArgs e)
+        private void OnDialogDismissed(object sender, EventArgs e)
         {
             this.DoCancelProgressDialog();
 
